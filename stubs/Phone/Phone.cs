@@ -89,7 +89,7 @@ namespace Stubs
                     App.MainPage.SendBackButtonPressed();
                     break;
                 case "tap":
-                    PopupNavigation.Instance.PopupStack.Peek().Descendants().OfType<Button>().First(b => b.Text == rest).SendClicked();
+                    PopupNavigation.Instance.PopupStack.SelectMany(popup => popup.Descendants()).OfType<Button>().FirstOrDefault(b => b.Text == rest)?.SendClicked();
                     break;
                 case "google":
                     var account = rest?.Split(',');
