@@ -89,7 +89,7 @@ namespace Stubs
                     App.MainPage.SendBackButtonPressed();
                     break;
                 case "tap":
-                    PopupNavigation.Instance.PopupStack.SelectMany(popup => popup.Descendants()).OfType<Button>().FirstOrDefault(b => b.Text == rest)?.SendClicked();
+                    PopupViews.OfType<Button>().FirstOrDefault(b => b.Text == rest)?.SendClicked();
                     break;
                 case "google":
                     var account = rest?.Split(',');
@@ -103,12 +103,14 @@ namespace Stubs
             var lines = new List<string> { WebView.IsVisible ? History.LastOrDefault() : App.MainPage.FindByName<Label>("labelConnection").Text };
             lines.AddRange(Alerts);
             Alerts.Clear();
-            foreach (var view in PopupNavigation.Instance.PopupStack.SelectMany(popup => popup.Descendants()))
+            foreach (var view in PopupViews)
             {
                 lines.Add((view as Label)?.Text ?? (view as Button)?.Text);
             }
             return string.Join("\n", lines.Where(line => line != null));
         }
+
+        IEnumerable<Element> PopupViews => PopupNavigation.Instance.PopupStack.SelectMany(popup => popup.Descendants());
 
         void Navigate(string url)
         {
