@@ -29,6 +29,7 @@ namespace contrato
             catch (Exception ex)
             {
                 string error = ex.Message;
+                throw;
             }
 
         }
