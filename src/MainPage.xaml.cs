@@ -42,15 +42,15 @@ namespace contrato
                 // shows the notice.
                 if (e.NetworkAccess == NetworkAccess.Internet)
                 {
-                    webViwe.IsVisible = true;
+                    webView.IsVisible = true;
                     labelConnection.IsVisible = false;
                     // Reloading the sign-in page when the connection returns replaces whatever
                     // failed to load while offline.
-                    webViwe.Source = "https://portal.example/Account/Auth";
+                    webView.Source = "https://portal.example/Account/Auth";
                 }
                 else
                 {
-                    webViwe.IsVisible = false;
+                    webView.IsVisible = false;
                     labelConnection.IsVisible = true;
                 }
             }
@@ -69,13 +69,13 @@ namespace contrato
                 // time the page appears.
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
-                    webViwe.IsVisible = true;
+                    webView.IsVisible = true;
                     labelConnection.IsVisible = false;
-                    webViwe.Source = "https://portal.example/Account/Auth";
+                    webView.Source = "https://portal.example/Account/Auth";
                 }
                 else
                 {
-                    webViwe.IsVisible = false;
+                    webView.IsVisible = false;
                     labelConnection.IsVisible = true;
                 }
             }
@@ -92,9 +92,9 @@ namespace contrato
 
                 // Back walks the web history first; only at its start does the app ask before
                 // closing.
-                if (webViwe.CanGoBack)
+                if (webView.CanGoBack)
                 {
-                    webViwe.GoBack();
+                    webView.GoBack();
                     // Returning true keeps the system from closing the page itself.
                     return true;
                 }
@@ -112,7 +112,7 @@ namespace contrato
             }
         }
 
-        private async void webViwe_Navigating(object sender, WebNavigatingEventArgs e)
+        private async void webView_Navigating(object sender, WebNavigatingEventArgs e)
         {
             try
             {
@@ -189,7 +189,7 @@ namespace contrato
 
                     // After a successful device sign-in, the portal home opens instead of the
                     // sign-in page.
-                    webViwe.Source = "https://portal.example/Home";
+                    webView.Source = "https://portal.example/Home";
                 }
                 else
                 {

@@ -57,7 +57,7 @@ namespace Stubs
             });
             App = new App();
             App.MainPage.IsPlatformEnabled = true;
-            WebView = App.MainPage.FindByName<WebView>("webViwe");
+            WebView = App.MainPage.FindByName<WebView>("webView");
             WebView.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == nameof(WebView.Source))
