@@ -185,7 +185,7 @@ namespace contrato
                     var familyName = googleUser.FamilyName;
                     IsLoggedIn = true;
 
-                    var _accessToken = CrossGoogleClient.Current.AccessToken;
+                    var accessToken = CrossGoogleClient.Current.AccessToken;
 
                     // After a successful device sign-in, the portal home opens instead of the
                     // sign-in page.
@@ -215,7 +215,7 @@ namespace contrato
         }
 
 
-        private void OnLogoutCompleted(object sender, EventArgs loginEventArgs)
+        private void OnLogoutCompleted(object sender, EventArgs logoutEventArgs)
         {
             IsLoggedIn = false;
             Email = "Offline";
